@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
 using System.Linq;
@@ -21,6 +22,7 @@ namespace id.go.torlator.fenlerio.bbm.Tests
     public abstract class Ui : IDisposable
     {
         public static readonly string ServerFolder = Path.Combine(Path.GetTempPath(), "bbm-files");
+        private static readonly List<System.Windows.Forms.Timer> Timers = new List<System.Windows.Forms.Timer>();
         protected readonly Form Form = new Form();
         protected readonly GridGroupingControl Grid = new GridGroupingControl();
 
@@ -43,7 +45,8 @@ namespace id.go.torlator.fenlerio.bbm.Tests
 
         public void Dispose()
         {
-            Form.Close();
+            Timers.ForEach(t => t.Stop());
+            Application.OpenForms.Cast<Form>().ToList().ForEach(f => f.Close());
         }
 
         public static object Sql(string sql)
@@ -85,27 +88,45 @@ namespace id.go.torlator.fenlerio.bbm.Tests
             return task.Result;
         }
 
-        /// <summary>The next modal window that opens is answered by answer, and its text kept.</summary>
-        public static Func<string> Answer(Action<Form> answer)
+        /// <summary>
+        /// The modal windows that open next are answered in turn, one answer each; the texts of
+        /// the message boxes are kept.
+        /// </summary>
+        public static List<string> Answer(params Action<Form>[] answers)
         {
-            string text = null;
+            var texts = new List<string>();
+            var handled = new List<Form>();
+            var queue = new Queue<Action<Form>>(answers);
             var timer = new System.Windows.Forms.Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
-                var dialog = Application.OpenForms.Cast<Form>().ToList().LastOrDefault(f => f.Modal);
+                var dialog = Application.OpenForms.Cast<Form>().ToList().LastOrDefault(f => f.Modal && !handled.Contains(f));
                 if (dialog == null)
                     return;
-                timer.Stop();
-                text = string.Join(" ", dialog.Controls.Cast<Control>().Select(c => c.Text)) + dialog.Text;
-                answer(dialog);
+                handled.Add(dialog);
+                texts.Add(dialog.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(dialog) as string);
+                queue.Dequeue()(dialog);
+                if (queue.Count == 0)
+                    timer.Stop();
             };
             timer.Start();
-            return () => text;
+            Timers.Add(timer);
+            return texts;
         }
 
-        public static Func<string> Answer(DialogResult result)
+        public static Action<Form> Reply(DialogResult result)
         {
-            return Answer(dialog => dialog.DialogResult = result);
+            return dialog => dialog.DialogResult = result;
+        }
+
+        /// <summary>Types path into a file dialog and confirms it.</summary>
+        public static Action<Form> ChooseFile(string path)
+        {
+            return dialog =>
+            {
+                dialog.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+                dialog.Controls.OfType<Button>().First(b => b.Text == "Open" || b.Text == "Save").PerformClick();
+            };
         }
 
         public static T Field<T>(object owner, string name)
@@ -117,6 +138,7 @@ namespace id.go.torlator.fenlerio.bbm.Tests
         public static void UserOnRow(GridGroupingControl grid, string onMethod, EventArgs args)
         {
             var view = grid.Controls.OfType<DataGridView>().Single();
+            WaitFor(() => view.Rows.Count > 0);
             view.Rows[0].Selected = true;
             typeof(DataGridView).GetMethod(onMethod, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { args.GetType() }, null).Invoke(view, new object[] { args });
         }

@@ -277,6 +277,7 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
             Dock = DockStyle.Fill,
             ReadOnly = true,
             AllowUserToAddRows = false,
+            AllowUserToDeleteRows = false,
             MultiSelect = false,
             SelectionMode = DataGridViewSelectionMode.FullRowSelect
         };
