@@ -96,11 +96,18 @@ namespace id.go.torlator.fenlerio.bbm.Controllers
         /// <summary>
         /// Inserts a new service type, or updates the row with idLayanan when isEdit is true;
         /// idLayanan is ignored for inserts. New rows always start with flg 'N'. If the command
-        /// fails, the error is logged, an error box is shown, and the method returns false. This
-        /// method runs no name check before saving.
+        /// fails, the error is logged, an error box is shown, and the method returns false. A new
+        /// entry whose name already exists is refused with a warning before any connection is
+        /// opened; edits run no name check.
         /// </summary>
         public async Task<bool> SimpanLayanan(bool isEdit, string namaLayanan, string syarat, int idLayanan, Form form)
         {
+            if (!isEdit && await CekDataLayanan(namaLayanan))
+            {
+                _notifHelper.MsgBoxWarning("Nama layanan sudah ada.");
+                return false;
+            }
+
             using (var cursor = new WaitCursor(form))
             {
                 string query = isEdit
@@ -339,12 +346,12 @@ namespace id.go.torlator.fenlerio.bbm.Controllers
         }
 
         /// <summary>
-        /// Looks up the name with the table and column names passed here. The result is wrapped in
-        /// an already completed Task.
+        /// Looks up the name in msdokumen.nama_dok, where SimpanHasilDokumen writes it. The result
+        /// is wrapped in an already completed Task.
         /// </summary>
         private Task<bool> CekDataHasilDokumen(string namaHasil)
         {
-            return Task.FromResult(_dbHelper.CheckDataExist("nama_hasil", "mshasil", "nama_hasil", namaHasil));
+            return Task.FromResult(_dbHelper.CheckDataExist("nama_dok", "msdokumen", "nama_dok", namaHasil));
         }
 
         // Jenis Kapal

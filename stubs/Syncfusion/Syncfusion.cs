@@ -132,7 +132,7 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
     }
 
     /// <summary>
-    /// The removed names stay hidden until a new DataSource is set, also in columns that the view
+    /// The removed names stay hidden until DataSource is set again, also in columns that the view
     /// generates again when it rebinds.
     /// </summary>
     public class GridVisibleColumnDescriptorCollection
@@ -331,6 +331,8 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
             {
                 TableDescriptor.VisibleColumns.Removed.Clear();
                 _view.DataSource = value;
+                foreach (DataGridViewColumn column in _view.Columns)
+                    column.Visible = true;
             }
         }
 
