@@ -117,7 +117,7 @@ LEFT JOIN msalat a ON a.alat_id = j.alat_id
 WHERE j.status = 'M' ORDER BY j.tgl_buat;
 
 CREATE OR REPLACE PROCEDURE sp_list_pengajuan_files(p_pengajuan_id INT)
-SELECT file_id, file_name, file_ext FROM pengajuan_file WHERE pengajuan_id = p_pengajuan_id ORDER BY file_id;
+SELECT CAST(file_id AS CHAR) AS file_id, file_name, file_ext FROM pengajuan_file WHERE pengajuan_id = p_pengajuan_id ORDER BY file_id;
 
 -- Puts a finished process, and its application, back in process.
 CREATE OR REPLACE PROCEDURE sp_proses_kembali(p_pengajuan_id INT, p_proses_id INT)
