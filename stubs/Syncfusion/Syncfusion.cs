@@ -329,11 +329,22 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
             get => _view.DataSource;
             set
             {
+                if (_view.DataSource is BindingSource old)
+                    old.DataSourceChanged -= Rebind;
                 TableDescriptor.VisibleColumns.Removed.Clear();
                 _view.DataSource = value;
                 foreach (DataGridViewColumn column in _view.Columns)
                     column.Visible = true;
+                if (value is BindingSource source)
+                    source.DataSourceChanged += Rebind;
             }
+        }
+
+        /// <summary>A binding source that takes another list gets its columns again.</summary>
+        private void Rebind(object sender, EventArgs e)
+        {
+            _view.DataSource = null;
+            _view.DataSource = sender;
         }
 
         public GridGroupDropArea GridGroupDropArea { get; } = new GridGroupDropArea();
