@@ -16,6 +16,7 @@ dotnet stubs/RestServer/bin/Debug/net10.0/RestServer.dll src/App.config &
 trap "kill $!" EXIT
 sleep 2
 case "$1" in
-  test) xvfb-run -a dotnet test tests --no-build ;;
+  # Mono's file dialog opens in the folder it last used; a test's dialog opens in its own.
+  test) rm -f ~/.mono/mwf_config; xvfb-run -a dotnet test tests --no-build ;;
   start) shift; mono src/bin/Debug/net48/Fenlerio.Bbm.exe "$@" ;;
 esac

@@ -33,7 +33,7 @@ namespace id.go.torlator.fenlerio.bbm.Tests
             Open();
 
             WaitFor(() => DataGGC.Visible);
-            Assert.Equal(1, DataGGC.TableModel.RowCount);
+            Assert.Single(DataGGC.Table.Records);
             Assert.False(DataGGC.TableDescriptor.VisibleColumns.Contains("file_name"));
             Assert.True(DataGGC.TableDescriptor.VisibleColumns.Contains("Hasil Dokumen"));
             Assert.Equal(new[] { "Surat Izin" }, ComboJenisFile.Items.Cast<System.Data.DataRowView>().Select(r => r["nama_dok"]));

@@ -26,7 +26,7 @@ namespace id.go.torlator.fenlerio.bbm.Tests
 
             list(Grid, Form);
 
-            WaitFor(() => Grid.TableModel.RowCount == count);
+            WaitFor(() => Grid.Table.Records.Count == count);
             Assert.False(Grid.TableDescriptor.VisibleColumns.Contains(idColumn));
             var id = Convert.ToInt32(Sql($"SELECT {idColumn} FROM {table} WHERE flg = 'N' ORDER BY {idColumn} DESC LIMIT 1"));
             Answer(Reply(DialogResult.No));
@@ -68,7 +68,7 @@ namespace id.go.torlator.fenlerio.bbm.Tests
 
             Globals.UserGrup = "1";
             _controller.GetDataLayanan(Grid, Form);
-            WaitFor(() => Grid.TableModel.RowCount == 1);
+            WaitFor(() => Grid.Table.Records.Count == 1);
             Assert.False(Grid.TableDescriptor.VisibleColumns.Contains("Pegawai (Add)"));
             Assert.False(Grid.ShowGroupDropArea);
 

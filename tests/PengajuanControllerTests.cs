@@ -22,7 +22,7 @@ namespace id.go.torlator.fenlerio.bbm.Tests
         private void Load(System.Action load, int rowCount)
         {
             load();
-            WaitFor(() => Grid.TableModel.RowCount == rowCount && Grid.Visible == rowCount > 0 && Form.UseWaitCursor == false);
+            WaitFor(() => Grid.Table.Records.Count == rowCount && Grid.Visible == rowCount > 0 && Form.UseWaitCursor == false);
         }
 
         [Fact]

@@ -254,7 +254,8 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
             _view = view;
         }
 
-        public int RowCount => _view.Rows.Count;
+        /// <summary>Every row the table shows: its caption row, its column header row and one row a record.</summary>
+        public int RowCount => _view.Rows.Count + 2;
     }
 
     public class GridTable
@@ -265,6 +266,9 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
         {
             _view = view;
         }
+
+        /// <summary>The bound records.</summary>
+        public System.Collections.ICollection Records => _view.Rows;
 
         /// <summary>The selected row's record, or null while no row is selected.</summary>
         public Record CurrentRecord => _view.SelectedRows.Count > 0 ? new Record(_view.SelectedRows[0].DataBoundItem) : null;

@@ -80,9 +80,9 @@ namespace id.go.torlator.fenlerio.bbm.Views.Dinas
         {
             try
             {
-                // The final row count is kept in a public field so the caller can still read it
+                // The final record count is kept in a public field so the caller can still read it
                 // after the form has closed.
-                FileCount = DataGGC.TableModel.RowCount;
+                FileCount = DataGGC.Table.Records.Count;
                 // Deletion is recursive, and any failure, such as a copy still open in another
                 // program, is only logged so that closing never fails.
                 if (Directory.Exists(_tempFolder))
@@ -100,28 +100,30 @@ namespace id.go.torlator.fenlerio.bbm.Views.Dinas
             if (ComboJenisFile.SelectedValue == null)
                 return;
 
-            var openFile = new OpenFileDialog
+            using (var openFile = new OpenFileDialog
             {
                 Title = @"Pilih file",
-                Filter = @"Image File|*.jpg;*.jpg;*.png|PDF File|*.pdf"
-            };
-            if (openFile.ShowDialog() != DialogResult.OK)
-                return;
+                Filter = @"Image File|*.jpg;*.jpeg;*.png|PDF File|*.pdf"
+            })
+            {
+                if (openFile.ShowDialog() != DialogResult.OK)
+                    return;
 
-            if (_notifHelper.MsgBoxQuestion("Simpan file '" + Path.GetFileName(openFile.FileName) + "'?", "") == DialogResult.No)
-                return;
+                if (_notifHelper.MsgBoxQuestion("Simpan file '" + Path.GetFileName(openFile.FileName) + "'?", "") == DialogResult.No)
+                    return;
 
-            var res = await _controller.UploadHasil(IdPemohon, IdPengajuan, IdProses, int.Parse(ComboJenisFile.SelectedValue.ToString()), openFile.FileName, this);
-            if (!res)
-                return;
+                var res = await _controller.UploadHasil(IdPemohon, IdPengajuan, IdProses, int.Parse(ComboJenisFile.SelectedValue.ToString()), openFile.FileName, this);
+                if (!res)
+                    return;
 
-            TextFile.Text = "";
-            TextFile.Tag = null;
-            ComboJenisFile.SelectedIndex = -1;
-            ComboJenisFile.Focus();
+                TextFile.Text = "";
+                TextFile.Tag = null;
+                ComboJenisFile.SelectedIndex = -1;
+                ComboJenisFile.Focus();
 
-            _controller.GetDataFileHasil(IdProses, DataGGC, this);
-            await _dbHelper.FillCombo(ComboJenisFile, "5", IdProses.ToString(), "0", this);
+                _controller.GetDataFileHasil(IdProses, DataGGC, this);
+                await _dbHelper.FillCombo(ComboJenisFile, "5", IdProses.ToString(), "0", this);
+            }
         }
 
         private void DataGGC_TableControlCurrentCellActivating(object sender, GridTableControlCurrentCellActivatingEventArgs e)
