@@ -245,19 +245,6 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
         public bool ShowColumnHeaders { get; set; }
     }
 
-    public class GridTableModel
-    {
-        private readonly DataGridView _view;
-
-        internal GridTableModel(DataGridView view)
-        {
-            _view = view;
-        }
-
-        /// <summary>Every row the table shows: its caption row, its column header row and one row a record.</summary>
-        public int RowCount => _view.Rows.Count + 2;
-    }
-
     public class GridTable
     {
         private readonly DataGridView _view;
@@ -289,7 +276,6 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
         public GridGroupingControl()
         {
             TableDescriptor = new GridTableDescriptor(_view);
-            TableModel = new GridTableModel(_view);
             Table = new GridTable(_view);
             Controls.Add(_view);
             Controls.Add(GridGroupDropArea.Label);
@@ -360,8 +346,6 @@ namespace Syncfusion.Windows.Forms.Grid.Grouping
         }
 
         public GridTableDescriptor TableDescriptor { get; }
-
-        public GridTableModel TableModel { get; }
 
         public GridTable Table { get; }
 
