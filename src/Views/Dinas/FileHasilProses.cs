@@ -71,12 +71,12 @@ namespace id.go.torlator.fenlerio.bbm.Views.Dinas
             }
         }
 
-        private void DisposisiLaporan_Load(object sender, EventArgs e)
+        private void FileHasilProses_Load(object sender, EventArgs e)
         {
             InitData();
         }
 
-        private void HasilProsesPengajuan_FormClosed(object sender, FormClosedEventArgs e)
+        private void FileHasilProses_FormClosed(object sender, FormClosedEventArgs e)
         {
             try
             {
@@ -355,8 +355,8 @@ namespace id.go.torlator.fenlerio.bbm.Views.Dinas
             Name = "FileHasilProses";
             StartPosition = FormStartPosition.CenterParent;
             Text = "File Hasil Proses";
-            FormClosed += HasilProsesPengajuan_FormClosed;
-            Load += DisposisiLaporan_Load;
+            FormClosed += FileHasilProses_FormClosed;
+            Load += FileHasilProses_Load;
             ((ISupportInitialize)gradientPanel3).EndInit();
             gradientPanel3.ResumeLayout(false);
             ((ISupportInitialize)DataGGC).EndInit();
